@@ -13,13 +13,18 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 3 && words[0] == "hold") Engine.Run(float.Parse(words[2]), words[1]);
     else if (words.Length == 2 && words[0] == "wait") Engine.Run(float.Parse(words[1]));
+    else if (words.Length == 2 && words[0] == "seed")
+    {
+        UnityEngine.Random.InitState(int.Parse(words[1]));
+        continue;
+    }
     else if (words.Length == 2 && words[0] == "click")
     {
         if (!Game.Click(words[1])) Console.WriteLine($"no active button named {words[1]}");
     }
     else
     {
-        Console.WriteLine("commands: hold KEYS SECONDS, wait SECONDS, click NAME");
+        Console.WriteLine("commands: hold KEYS SECONDS, wait SECONDS, click NAME, seed N");
         continue;
     }
     Show();
