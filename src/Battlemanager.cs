@@ -105,7 +105,7 @@ public class Battlemanager : MonoBehaviour
 
                     
                     errorsaver = false;
-                    Debug.Log(EventSystem.current.currentSelectedGameObject.GetComponentInChildren<TMP_Text>().gameObject.name);
+                    Debug.Log(EventSystem.current.currentSelectedGameObject.GetComponentInChildren<TMP_Text>(true).gameObject.name);
                 }
                 EventSystem.current.currentSelectedGameObject.transform.GetChild(0).gameObject.SetActive(true);
                 Debug.Log("good");

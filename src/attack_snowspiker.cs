@@ -13,8 +13,7 @@ public class attack_snowspiker : MonoBehaviour
        StartCoroutine(spawnattack());
     }
     public IEnumerator spawnattack(){ 
-        // With an exclusive upper bound this always returns 1, so only the submerge attack runs.
-        int chosenattack = Random.Range(1,2);
+        int chosenattack = Random.Range(1,5);
         Debug.Log(chosenattack);
         if(chosenattack == 1){
             animator.SetBool("submerge_attack", true);
