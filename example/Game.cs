@@ -49,7 +49,7 @@ public static class Game
         manager.battlemenu = new GameObject("battlemenu");
         manager.fightbutton = Button("Fight", -3, manager.battlemenu, manager.fight);
         Button("Pass", -4, manager.battlemenu, manager.pass);
-        manager.pointer = Sprite("pointer", new Vector3(1, -3, 0), manager.battlemenu);
+        manager.pointer = Sprite("pointer", new Vector3(1, 0, 0), manager.battlemenu);
         manager.fightmenu = new GameObject("fightmenu");
         manager.enem1d = Button("enem1d", -3, manager.fightmenu, manager.hurt1);
         manager.enem2d = Button("enem2d", -4, manager.fightmenu, manager.hurt2);

@@ -72,10 +72,8 @@ public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
     public Transform transform => gameObject.transform;
-    public string tag => gameObject.tag;
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-    public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
     internal Component Clone() => (Component)MemberwiseClone();
 }
 
@@ -297,8 +295,6 @@ public static class Random
 
     // min is inclusive and max exclusive; with min above max the range counts down from min.
     public static int Range(int min, int max) => min <= max ? random.Next(min, max) : min - random.Next(min - max);
-
-    public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 }
 
 public static class Mathf
