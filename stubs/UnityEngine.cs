@@ -13,8 +13,8 @@ public class Object
 
     public static T Instantiate<T>(T original) where T : Object
     {
-        var g = (GameObject)(Object)original;
-        return (T)(Object)Engine.Instantiate(g, g.transform.position, g.transform.rotation);
+        var t = ((GameObject)(Object)original).transform;
+        return Instantiate(original, t.position, t.rotation);
     }
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
