@@ -92,12 +92,12 @@ public static class Game
         return spike;
     }
 
-    // A mouse click: the button is selected, then its onClick runs.
+    // A mouse click: the button is selected, then its onClick runs; a click on no button clears the selection.
     public static bool Click(string name)
     {
         var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.gameObject.name == name);
+        EventSystem.current?.SetSelectedGameObject(button?.gameObject);
         if (button == null) return false;
-        EventSystem.current.SetSelectedGameObject(button.gameObject);
         button.onClick.Invoke();
         return true;
     }

@@ -20,7 +20,7 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
     }
     else if (words.Length == 2 && words[0] == "click")
     {
-        if (!Game.Click(words[1])) Console.WriteLine($"no active button named {words[1]}");
+        if (!Game.Click(words[1])) Console.WriteLine($"no active button named {words[1]}: the click lands on empty space");
     }
     else
     {

@@ -89,9 +89,10 @@ public class Battlemanager : MonoBehaviour
                 // While the fight menu is open the selected target's first child (its label) is
                 // shown; otherwise the pointer follows the selected menu button's height.
                 if (fightmenu.activeSelf == true) {
-                // errorsaver is set only by fight(), so the first live enemy is selected once,
-                // skipping a dead enemy1 whose button was deactivated.
-                if (errorsaver == true)
+                // errorsaver is set only by fight(), so the first live enemy is selected once, or
+                // again when a click on empty space clears the selection, skipping a dead enemy1
+                // whose button was deactivated.
+                if (errorsaver == true || EventSystem.current.currentSelectedGameObject == null)
                 {
                     if (enemy1.gameObject.GetComponent<EnemystatManager>().hp >= 1)
                     {
@@ -113,6 +114,10 @@ public class Battlemanager : MonoBehaviour
                 else
                 {
                     Debug.Log("wrong");
+                    if (EventSystem.current.currentSelectedGameObject == null)
+                    {
+                        EventSystem.current.SetSelectedGameObject(fightbutton);
+                    }
                     pointer.transform.position = new Vector3(pointer.transform.position.x, EventSystem.current.currentSelectedGameObject.transform.position.y, 0);
                     battlemenu.SetActive(true);
                 }

@@ -23,7 +23,7 @@ public class attack_snowspiker : MonoBehaviour
             // the first move is slower to give the player time to react.
             for (int i = 0; i < 6; i++){
                 float randompos = Random.Range(0,3);
-                float randompos2 = Random.Range(-4,-6);
+                float randompos2 = Random.Range(-4,-7);
 
                 randompos -= 3.5f;
                 randompos2 -= 0.5f;

@@ -130,6 +130,9 @@ public class JobTests
         Until(() => manager.battlemenu.activeSelf);
         Assert.False(enemies[1].checkAttack());
         Assert.Equal(manager.fightbutton.transform.position.y, manager.pointer.transform.position.y);
+        Game.Click("empty space");
+        Engine.Frame();
+        Assert.Equal(manager.fightbutton, EventSystem.current.currentSelectedGameObject);
         Game.Click("Pass");
         Engine.Frame();
         Assert.False(manager.battlemenu.activeSelf);
@@ -158,6 +161,9 @@ public class JobTests
         Assert.False(manager.enem1d.activeSelf);
         Until(() => !enemies[0].checkAttack() && manager.battlemenu.activeSelf);
         Game.Click("Fight");
+        Engine.Frame();
+        Assert.Equal(manager.enem2d, EventSystem.current.currentSelectedGameObject);
+        Game.Click("empty space");
         Engine.Frame();
         Assert.Equal(manager.enem2d, EventSystem.current.currentSelectedGameObject);
         Assert.DoesNotContain("Exception", log.ToString());
@@ -199,7 +205,7 @@ public class JobTests
         Assert.Equal(6, spikes.Count);
         foreach (var spike in spikes)
         {
-            Assert.Contains(spike.transform.position.x, columns.Take(2));
+            Assert.Contains(spike.transform.position.x, columns);
             Assert.Contains(spike.transform.position.y, rows);
         }
         Assert.Equal(start, attack.transform.position);
