@@ -37,18 +37,18 @@ public class Battlemanager : MonoBehaviour
     {
         // Spawn points sit on the enemy side of the field; enem3 is prepared but no third enemy is
         // spawned, so enemy3 stays unassigned.
-        Vector3 enem1 = new Vector3((float)5.5, (float)-3.5, (float)0);
-        Vector3 enem2 = new Vector3((float)5.5, (float)-1.5, (float)0);
-        Vector3 enem3 = new Vector3((float)7.5, (float)-2.5, (float)0);
+        Vector3 enem1 = new Vector3(5.5f, -3.5f, 0);
+        Vector3 enem2 = new Vector3(5.5f, -1.5f, 0);
+        Vector3 enem3 = new Vector3(7.5f, -2.5f, 0);
         GameObject enem1spawn = (GameObject)Resources.Load("enemy/snowspiker/snowspiker", typeof(GameObject));
-        enemy1 = Instantiate(enem1spawn, enem1, Quaternion.identity) as GameObject;
+        enemy1 = Instantiate(enem1spawn, enem1, Quaternion.identity);
         TurnOrder.Add(enemy1);
         // The label is the prefab's name, not the instance's, so it has no "(Clone)" suffix.
         enem1d.GetComponentsInChildren<TMP_Text>()[0].text = "<align=\"right\">" + enem1spawn.name;
 
         enem1d.GetComponentInChildren<TMP_Text>().gameObject.SetActive(false);
         GameObject enem2spawn = (GameObject)Resources.Load("enemy/snowspiker/snowspiker", typeof(GameObject));
-        enemy2 = Instantiate(enem2spawn, enem2, Quaternion.identity) as GameObject;
+        enemy2 = Instantiate(enem2spawn, enem2, Quaternion.identity);
         TurnOrder.Add(enemy2);
         enem2d.GetComponentsInChildren<TMP_Text>()[0].text = "<align=\"right\">" + enem2spawn.name;
         enem2d.GetComponentInChildren<TMP_Text>().gameObject.SetActive(false);

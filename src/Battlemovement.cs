@@ -19,39 +19,39 @@ public class Battlemovement : MonoBehaviour
         // win and corners could never be reached.
         if (Input.GetKey("w") && Input.GetKey("a"))
         {
-            transform.position = new Vector3((float)-6.5, (float)-1.5, 0);
+            transform.position = new Vector3(-6.5f, -1.5f, 0);
         }
         else if (Input.GetKey("a") && Input.GetKey("s"))
         {
-            transform.position = new Vector3((float)-6.5, (float)-3.5, 0);
+            transform.position = new Vector3(-6.5f, -3.5f, 0);
         }
         else if (Input.GetKey("d") && Input.GetKey("s"))
         {
-            transform.position = new Vector3((float)-4.5, (float)-3.5, 0);
+            transform.position = new Vector3(-4.5f, -3.5f, 0);
         }
         else if (Input.GetKey("d") && Input.GetKey("w"))
         {
-            transform.position = new Vector3((float)-4.5, (float)-1.5, 0);
+            transform.position = new Vector3(-4.5f, -1.5f, 0);
         }
         else if (Input.GetKey("w"))
         {
-            transform.position = new Vector3((float)-5.5, (float)-1.5, 0);
+            transform.position = new Vector3(-5.5f, -1.5f, 0);
         }
         else if (Input.GetKey("a"))
         {
-            transform.position = new Vector3((float)-6.5, (float)-2.5, 0);
+            transform.position = new Vector3(-6.5f, -2.5f, 0);
         }
         else if (Input.GetKey("s"))
         {
-            transform.position = new Vector3((float)-5.5, (float)-3.5, 0);
+            transform.position = new Vector3(-5.5f, -3.5f, 0);
         }
         else if (Input.GetKey("d"))
         {
-            transform.position = new Vector3((float)-4.5, (float)-2.5, 0);
+            transform.position = new Vector3(-4.5f, -2.5f, 0);
         }
         else
         {
-            transform.position = new Vector3((float)-5.5, (float)-2.5, 0);
+            transform.position = new Vector3(-5.5f, -2.5f, 0);
         }
     }
 }

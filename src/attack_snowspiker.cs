@@ -41,7 +41,7 @@ public class attack_snowspiker : MonoBehaviour
             }
             // Leaves at the left edge, jumps 13 units to the right of its start, then slides back
             // to its original spot.
-            yield return StartCoroutine(MoveOverTime(new Vector3((float)-11.38, gameObject.transform.position.y, curpos.z), 8f));
+            yield return StartCoroutine(MoveOverTime(new Vector3(-11.38f, gameObject.transform.position.y, curpos.z), 8f));
             gameObject.transform.position = new Vector3(curpos.x+13f, curpos.y, curpos.z);
             yield return StartCoroutine(MoveOverTime(new Vector3(curpos.x, curpos.y, curpos.z), 8f));
             animator.SetBool("submerge_attack", false);

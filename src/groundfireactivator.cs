@@ -23,7 +23,7 @@ public class groundfireactivator : MonoBehaviour
     /// </summary>
     IEnumerator Activatedamagebox(){
         yield return new WaitForSeconds(3f);
-        gameObject.GetComponent<SpriteRenderer>().color = new Color32(121, 0, 147, (byte)255);
+        gameObject.GetComponent<SpriteRenderer>().color = new Color32(121, 0, 147, 255);
         gameObject.GetComponent<BoxCollider2D>().enabled = true;
     }
 }
