@@ -43,7 +43,7 @@ public class attack_snowspiker : MonoBehaviour
             // to its original spot.
             yield return StartCoroutine(MoveOverTime(new Vector3(-11.38f, gameObject.transform.position.y, curpos.z), 8f));
             gameObject.transform.position = new Vector3(curpos.x+13f, curpos.y, curpos.z);
-            yield return StartCoroutine(MoveOverTime(new Vector3(curpos.x, curpos.y, curpos.z), 8f));
+            yield return StartCoroutine(MoveOverTime(curpos, 8f));
             animator.SetBool("submerge_attack", false);
 
         } else if (chosenattack == 2)
@@ -102,7 +102,6 @@ public class attack_snowspiker : MonoBehaviour
     /// </summary>
     IEnumerator MoveOverTime(Vector3 targetPosition, float moveSpeed)
     {
-        Vector3 startingPosition = gameObject.transform.position;
         while (Mathf.Abs(gameObject.transform.position.x - targetPosition.x) > 0.01f)
         {
             float step = moveSpeed * Time.deltaTime;

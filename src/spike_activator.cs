@@ -21,7 +21,6 @@ public class spike_activator : MonoBehaviour
     IEnumerator Activatedamagebox(){
         
         var anim = gameObject.GetComponent<Animator>();
-        var sprite = gameObject.GetComponent<SpriteRenderer>();
         var collider = gameObject.GetComponent<BoxCollider2D>();
         
         AnimationClip clip = anim.runtimeAnimatorController.animationClips[0];
