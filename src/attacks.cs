@@ -65,9 +65,9 @@ public class attacks : MonoBehaviour
                 spawner.transform.position = new Vector3(randompos2, randompos, 0);
                 spawner.transform.rotation = Quaternion.Euler(0,0,0);
 
-                GameObject spawnedfireball = Instantiate(groundfire);
-                spawnedfireball.transform.position = spawner.transform.position;
-                spawnedfireball.transform.rotation = spawner.transform.rotation;
+                GameObject spawnedgroundfire = Instantiate(groundfire);
+                spawnedgroundfire.transform.position = spawner.transform.position;
+                spawnedgroundfire.transform.rotation = spawner.transform.rotation;
                 yield return new WaitForSeconds(0.4f);
             }
         }
